@@ -1,0 +1,102 @@
+using System;
+
+namespace Drabevex.BagorMolot.Domain
+{
+    public class Exam
+    {
+        public DateTime? StarTime { get; private set; }
+        public DateTime? StopTime { get; private set; }
+
+        // STUDENT READ - ADD - UPDATE  (section 1)  REST
+        public bool IsExamStarted => StarTime.HasValue && !StopTime.HasValue;
+
+        // STUDENT READ - ADD - UPDATE  (section 1)  REST
+        public ExamTask Task { get; }  // Task(Lifts & Time)
+
+        // STUDENT READ - ADD - UPDATE  (section 1)  REST
+        public int Lifts { get; set; }
+
+        // For Information
+        public int Pulse { get; set; }
+        public float Temperature { get; set; }
+
+        /// <summary>
+        /// Task is created here with its default time, and its lift target is 0 until it is set.
+        /// </summary>
+        public Exam()
+        {
+            Task = new ExamTask();
+        }
+
+        /// <summary>
+        /// Clears the lifts and both times before stamping the new start, so a restarted exam
+        /// leaves nothing behind.
+        /// </summary>
+        public void Start()
+        {
+            ResetResults();
+            StarTime = SystemTime.Now;
+        }
+
+        //STUDENT READ - ADD - UPDATE  (section 1)  REST
+        public void Stop()
+        {
+            // Stop needs a start time, but a second call moves StopTime forward again.
+            if (!StarTime.HasValue)
+            {
+                throw new InvalidOperationException("not started");
+            }
+            StopTime = SystemTime.Now;
+        }
+
+        //STUDENT READ - ADD - UPDATE  (section 1)  REST
+        public TimeSpan GetRestOfTime()
+        {
+            // An exam that has not started reports no remaining time.
+            if (!StarTime.HasValue)
+            {
+                return TimeSpan.Zero;
+            }
+            // After a stop the remaining time is frozen at the stop moment. Example: start at
+            // 10:00:00, a 30 s task, stopped at 10:00:12 gives 18 s.
+            var rest = StopTime.HasValue ? StarTime.Value + Task.Time - StopTime.Value : StarTime.Value + Task.Time - SystemTime.Now;
+            // Overdue time is clamped to zero rather than going negative.
+            if (rest <= TimeSpan.Zero)
+            {
+                return TimeSpan.Zero;
+            }
+            return rest;
+        }
+
+        /// <summary>
+        /// Ends on the lift target or on the time limit, whichever comes first. A stop by itself
+        /// does not end it here.
+        /// </summary>
+        public bool CheckIsExamEnded()
+        {
+            if (!StarTime.HasValue)  // Strudent didn't started
+            {
+                return false;
+            }
+            // Uses exact equality, so a count that has passed the target does not match this
+            // check.
+            if (Lifts == Task.Lifts)  // Task done
+            {
+                return true;
+            }
+            // Measured against the current time even after a stop.
+            if (SystemTime.Now - StarTime >= Task.Time)  // the time has come
+            {
+                return true;
+            }
+            return false;
+        }
+
+        private void ResetResults()
+        {
+            Lifts = 0;
+            StarTime = null;
+            StopTime = null;
+        }
+    }
+}

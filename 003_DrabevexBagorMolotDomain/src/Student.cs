@@ -1,0 +1,26 @@
+namespace Drabevex.BagorMolot.Domain
+{
+    /// <summary>
+    /// A student always owns one Exam and one DeviceInfo. Both are created here and cannot be
+    /// replaced from outside.
+    /// </summary>
+    public class Student
+    {
+        public int Id { get; set; }
+
+        // For Information
+        public string Name { get; set; } = "";
+
+        // STUDENT READ - ADD - UPDATE  (section 1)  REST
+        public Exam Exam { get; private set; }
+
+        // STUDENT READ - ADD - UPDATE  (section 1)  REST
+        public DeviceInfo DeviceInfo { get; private set; }  // (internet or bluetoth)  
+               
+        public Student()
+        {
+            Exam = new Exam();
+            DeviceInfo = new DeviceInfo();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Drabevex.BagorMolot.Domain
+{
+    /// <summary>
+    /// Trainer only ever sets Up and Down.
+    /// </summary>
+    public enum TrainerState
+    {
+        Up,
+        Down,
+        Unknown
+    }
+}
