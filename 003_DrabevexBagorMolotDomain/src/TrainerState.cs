@@ -7,6 +7,8 @@ namespace Drabevex.BagorMolot.Domain
     {
         Up,
         Down,
-        Unknown
+        Unknown,
+        Light,
+        Goodbye
     }
 }
