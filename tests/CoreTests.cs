@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -9,6 +10,7 @@ using Autofac;
 using Drabevex.BagorMolot.Core;
 using Drabevex.BagorMolot.Core.Health;
 using Drabevex.BagorMolot.Core.Trainer;
+using Drabevex.BagorMolot.Core.Utils;
 using Drabevex.BagorMolot.Domain;
 using Windows.Devices.Bluetooth.GenericAttributeProfile;
 using Xunit;
@@ -53,6 +55,18 @@ namespace Drabevex.BagorMolot.Tests
                 Assert.Equal(1, service.Trainer.Lifts);
                 service.StopService();
             }
+        }
+
+        [Fact]
+        public void NetworkCheckTellsWhetherHostListens()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            Assert.True(TcpHelper.CheckNetwork("127.0.0.1", port));
+
+            listener.Stop();
+            Assert.False(TcpHelper.CheckNetwork("127.0.0.1", port));
         }
 
         [Fact]

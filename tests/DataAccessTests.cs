@@ -1,6 +1,7 @@
 using System.Linq;
 using Autofac;
 using DataAccess;
+using Drabevex.BagorMolot.Domain;
 using Drabevex.BagorMolot.Domain.Configs;
 using Xunit;
 
@@ -28,6 +29,18 @@ namespace Drabevex.BagorMolot.Tests
                 Assert.Equal(new[] { 5301, 5302, 5303, 5304, 5305, 5306 }, students.Select(s => s.DeviceInfo.Port));
                 Assert.Equal(NetworkConfig.GetInstance().Address_stud2, students[1].DeviceInfo.BluetoothAddress);
                 Assert.Equal(NetworkConfig.GetInstance().Address_stud2_Temp, students[1].DeviceInfo.BluetoothAddressT);
+            }
+        }
+
+        [Fact]
+        public void AddedStudentShowsInStudents()
+        {
+            TestHost.PointSettingsAtLoopback(5301);
+            using (var container = BuildDataAccess())
+            {
+                container.Resolve<IDataContext>().Add(new Student { Id = 7, Name = "Анна" });
+
+                Assert.Equal("Анна", container.Resolve<IDataContext>().Students.Single(s => s.Id == 7).Name);
             }
         }
     }

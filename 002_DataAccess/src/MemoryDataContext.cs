@@ -112,7 +112,7 @@ namespace DataAccess
         {
             var set = this.GetSet<T>();
 
-            // A matching property whose value is not a List of T gives null here, which is
+            // A matching field whose value is not a List of T gives null here, which is
             // reported as an argument error.
             if (set != null)
             {
@@ -129,15 +129,15 @@ namespace DataAccess
         }
 
         /// <summary>
-        /// Looks up, by reflection, the one public property whose type can be assigned to List of
-        /// T. Single throws when no such property or more than one exists, before the null check in
+        /// Looks up, by reflection, the one instance field whose type can be assigned to List of
+        /// T. Single throws when no such field or more than one exists, before the null check in
         /// Add is reached.
         /// </summary>
         private List<T> GetSet<T>()
         {
             return GetType()
-                .GetProperties()
-                .Single(info => typeof(List<T>).IsAssignableFrom(info.PropertyType))
+                .GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .Single(info => typeof(List<T>).IsAssignableFrom(info.FieldType))
                 .GetValue(this) as List<T>;
         }
     }

@@ -78,9 +78,8 @@ namespace Drabevex.BagorMolot.Domain
             {
                 return false;
             }
-            // Uses exact equality, so a count that has passed the target does not match this
-            // check.
-            if (Lifts == Task.Lifts)  // Task done
+            // A count that has passed the target ends it too.
+            if (Lifts >= Task.Lifts)  // Task done
             {
                 return true;
             }

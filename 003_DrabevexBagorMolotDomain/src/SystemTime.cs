@@ -15,9 +15,11 @@ namespace Drabevex.BagorMolot.Domain
         public static DateTime Now => timeFunc();
         public static void SetDateTime(DateTime dateTimeNow)
         {
+            timeFunc = () => dateTimeNow;
         }
         public static void ResetDateTime()
         {
+            timeFunc = () => DateTime.Now;
         }
     }
 }

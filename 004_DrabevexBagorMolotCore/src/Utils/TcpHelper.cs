@@ -21,7 +21,7 @@ namespace Drabevex.BagorMolot.Core.Utils
 
                 return true;
             }
-            catch (AggregateException)
+            catch (SocketException)
             {
                 return false;
             }
