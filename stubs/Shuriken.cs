@@ -54,7 +54,7 @@ namespace Shuriken.Monitoring
 
         internal void Post(Action action)
         {
-            dispatcher.BeginInvoke(action);
+            dispatcher.BeginInvoke(DispatcherPriority.Normal, action);
         }
     }
 
@@ -96,13 +96,12 @@ namespace Shuriken.Monitoring
             foreach (var property in properties)
             {
                 var value = property.GetValue(target);
-                if (target.LastValues.TryGetValue(property, out var last) && Equals(last, value))
-                {
-                    continue;
-                }
-
+                var seen = target.LastValues.TryGetValue(property, out var last);
                 target.LastValues[property] = value;
-                context.Post(() => target.RaisePropertyChanged(property.Name));
+                if (seen && !Equals(last, value))
+                {
+                    context.Post(() => target.RaisePropertyChanged(property.Name));
+                }
             }
         }
     }

@@ -77,6 +77,7 @@ namespace Drabevex.BagorMolot.Bootstrapper
             Current.MainWindow = new MainWindow();
             MainWindow.Show();
 
+            CheckNetwork();
             BuildContainer();
             // Setting DataContext fires DataContextChanged in MainWindow, which starts idle
             // tracking.
