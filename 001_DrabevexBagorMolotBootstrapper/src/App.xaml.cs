@@ -86,7 +86,7 @@ namespace Drabevex.BagorMolot.Bootstrapper
 
         protected override void OnExit(ExitEventArgs e)
         {
-            container.Dispose();
+            container?.Dispose();
             base.OnExit(e);
         }
     }

@@ -52,14 +52,17 @@ namespace Drabevex.BagorMolot.Bootstrapper
 
         protected override void OnClosed(EventArgs e)
         {
-            // idleTracker is set only after DataContext has been assigned, so this teardown
-            // assumes that has happened.
-            idleTracker.OnActive -= OnActive;
-            idleTracker.OnIdle -= OnIdle;
-            KeyDown -= idleTracker.OnKeyDown;
-            MouseMove -= idleTracker.OnMouseMove;
+            // idleTracker is set only after DataContext has been assigned, which a failed start-up
+            // never reaches.
+            if (idleTracker != null)
+            {
+                idleTracker.OnActive -= OnActive;
+                idleTracker.OnIdle -= OnIdle;
+                KeyDown -= idleTracker.OnKeyDown;
+                MouseMove -= idleTracker.OnMouseMove;
+            }
             SizeChanged -= Window_SizeChanged;
-            idleTracker.Dispose();
+            idleTracker?.Dispose();
             base.OnClosed(e);
         }
     }

@@ -59,6 +59,10 @@ namespace Drabevex.BagorMolot.Core.Temperature
 
                         await Task.Delay(TimeSpan.FromSeconds(2));
                     }
+                    else
+                    {
+                        break;
+                    }
                 }
             }
             catch (Exception ex)

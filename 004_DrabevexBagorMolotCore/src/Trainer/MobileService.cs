@@ -81,12 +81,15 @@ namespace Drabevex.BagorMolot.Core.Trainer
                             response[11] = (byte) byteName.Length;
                             byteName.CopyTo(response, 12);
 
-                            stream.WriteAsync(response, 0, 12 + byteName.Length);
+                            stream.Write(response, 0, 12 + byteName.Length);
                         }
                     }
                 }
             }
             catch
+            {
+            }
+            finally
             {
                 stream.Close();
                 client.Close();

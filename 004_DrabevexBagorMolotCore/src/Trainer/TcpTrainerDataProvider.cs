@@ -28,7 +28,7 @@ namespace Drabevex.BagorMolot.Core.Trainer
                 client.SendTimeout = 500;
                 var result = client.BeginConnect(endPoint.Address, endPoint.Port, null, null);
                 var success = result.AsyncWaitHandle.WaitOne(1000, true);
-                if (!client.Connected && !success)
+                if (!client.Connected || !success)
                 {
                     Logger.Error($"Trainer is not available on host - {ip}:{port}");
                     client.Close();
@@ -63,7 +63,17 @@ namespace Drabevex.BagorMolot.Core.Trainer
                 stream.Write(buffer, 0, buffer.Length);
                 Console.WriteLine(buffer[1]);
                 var response = new byte[ResponseLength];
-                stream.Read(response, 0, ResponseLength);
+                for (var read = 0; read < ResponseLength; )
+                {
+                    var count = stream.Read(response, read, ResponseLength - read);
+                    if (count == 0)
+                    {
+                        return null;
+                    }
+
+                    read += count;
+                }
+
                 return TrainerResponse.FromBytes(response);
             }
             catch (Exception e)

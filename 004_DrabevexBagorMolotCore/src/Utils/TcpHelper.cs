@@ -29,6 +29,10 @@ namespace Drabevex.BagorMolot.Core.Utils
             {
                 return true;
             }
+            finally
+            {
+                tcpClient.Dispose();
+            }
         }
     }
 }
