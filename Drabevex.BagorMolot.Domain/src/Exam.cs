@@ -7,13 +7,10 @@ namespace Drabevex.BagorMolot.Domain
         public DateTime? StarTime { get; private set; }
         public DateTime? StopTime { get; private set; }
 
-        // STUDENT READ - ADD - UPDATE  (section 1)  REST
         public bool IsExamStarted => StarTime.HasValue && !StopTime.HasValue;
 
-        // STUDENT READ - ADD - UPDATE  (section 1)  REST
         public ExamTask Task { get; }  // Task(Lifts & Time)
 
-        // STUDENT READ - ADD - UPDATE  (section 1)  REST
         public int Lifts { get; set; }
 
         // For Information
@@ -38,7 +35,6 @@ namespace Drabevex.BagorMolot.Domain
             StarTime = SystemTime.Now;
         }
 
-        //STUDENT READ - ADD - UPDATE  (section 1)  REST
         public void Stop()
         {
             // Stop needs a start time, but a second call moves StopTime forward again.
@@ -49,7 +45,6 @@ namespace Drabevex.BagorMolot.Domain
             StopTime = SystemTime.Now;
         }
 
-        //STUDENT READ - ADD - UPDATE  (section 1)  REST
         public TimeSpan GetRestOfTime()
         {
             // An exam that has not started reports no remaining time.

@@ -11,10 +11,8 @@ namespace Drabevex.BagorMolot.Domain
         // For Information
         public string Name { get; set; } = "";
 
-        // STUDENT READ - ADD - UPDATE  (section 1)  REST
         public Exam Exam { get; private set; }
 
-        // STUDENT READ - ADD - UPDATE  (section 1)  REST
         public DeviceInfo DeviceInfo { get; private set; }  // (internet or bluetoth)  
                
         public Student()
