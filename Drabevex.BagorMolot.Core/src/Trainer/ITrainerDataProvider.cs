@@ -7,8 +7,8 @@ namespace Drabevex.BagorMolot.Core.Trainer
     {
         bool IsInitialized { get; }
 
-        void InitializeAsync(string ip, int port);
+        void Initialize(string ip, int port);
 
-        TrainerResponse SendRequestAsync(TrainerRequest request, CancellationToken token);
+        TrainerResponse SendRequest(TrainerRequest request, CancellationToken token);
     }
 }

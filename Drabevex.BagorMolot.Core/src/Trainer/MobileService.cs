@@ -34,7 +34,7 @@ namespace Drabevex.BagorMolot.Core.Trainer
                 {
                     TcpClient client = server.AcceptTcpClient();
 
-                    Thread thread = new Thread(HandleClientAsync);
+                    Thread thread = new Thread(HandleClient);
                     thread.Start(client);
                 }
             }
@@ -44,7 +44,7 @@ namespace Drabevex.BagorMolot.Core.Trainer
             }
         }
 
-        private void HandleClientAsync(object obj)
+        private void HandleClient(object obj)
         {
             var client = (TcpClient)obj;
             var stream = client.GetStream();

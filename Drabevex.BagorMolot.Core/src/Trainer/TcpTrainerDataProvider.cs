@@ -18,7 +18,7 @@ namespace Drabevex.BagorMolot.Core.Trainer
 
         public bool IsInitialized { get; private set; }
 
-        public void InitializeAsync(string ip, int port)
+        public void Initialize(string ip, int port)
         {
             try
             {
@@ -47,7 +47,7 @@ namespace Drabevex.BagorMolot.Core.Trainer
             }
         }
 
-        public TrainerResponse SendRequestAsync(TrainerRequest request, CancellationToken token)
+        public TrainerResponse SendRequest(TrainerRequest request, CancellationToken token)
         {
             if (!IsInitialized)
             {

@@ -22,7 +22,7 @@ namespace Drabevex.BagorMolot.Core.Trainer
 
         public async Task InitializeServiceAsync(DeviceInfo deviceInfo)
         {
-            dataProvider.InitializeAsync(deviceInfo.Ip, deviceInfo.Port);
+            dataProvider.Initialize(deviceInfo.Ip, deviceInfo.Port);
             if (dataProvider.IsInitialized)
             {
                 Task.Run(() => LoopRequestAsync(cancellation.Token));
@@ -54,7 +54,7 @@ namespace Drabevex.BagorMolot.Core.Trainer
                 {
                     token.ThrowIfCancellationRequested();
                     Console.WriteLine(lightState.ToString());
-                    var responce = dataProvider.SendRequestAsync(new TrainerRequest(lightState), token);
+                    var responce = dataProvider.SendRequest(new TrainerRequest(lightState), token);
                     ProcessResponce(responce);
                     await Task.Delay(30, token);
                 }
