@@ -68,8 +68,7 @@ namespace Drabevex.BagorMolot.Core.Trainer
         {
             if (response != null)
             {
-                var state = response.TrainerState;
-                Console.WriteLine(state.ToString());
+                Console.WriteLine(response.TrainerState.ToString());
 
                 switch (response.TrainerState)
                 {
