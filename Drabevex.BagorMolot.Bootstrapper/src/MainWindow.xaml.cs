@@ -44,10 +44,10 @@ namespace Drabevex.BagorMolot.Bootstrapper
         {
             // Scales against a 1920x1080 design size by averaging both ratios; for example,
             // 1280x1024 gives (0.667 + 0.948) / 2 ≈ 0.81.
-            double coef = e.NewSize.Height / 1080;
-            double c2 = (e.NewSize.Width / 1920 + coef) / 2;
+            double heightScale = e.NewSize.Height / 1080;
+            double scale = (e.NewSize.Width / 1920 + heightScale) / 2;
 
-            MainGrid.LayoutTransform = new ScaleTransform(c2, c2);
+            MainGrid.LayoutTransform = new ScaleTransform(scale, scale);
         }
 
         protected override void OnClosed(EventArgs e)

@@ -4,10 +4,10 @@ namespace Drabevex.BagorMolot.Domain
 {
     public class Exam
     {
-        public DateTime? StarTime { get; private set; }
+        public DateTime? StartTime { get; private set; }
         public DateTime? StopTime { get; private set; }
 
-        public bool IsExamStarted => StarTime.HasValue && !StopTime.HasValue;
+        public bool IsExamStarted => StartTime.HasValue && !StopTime.HasValue;
 
         public ExamTask Task { get; }  // Task(Lifts & Time)
 
@@ -32,13 +32,13 @@ namespace Drabevex.BagorMolot.Domain
         public void Start()
         {
             ResetResults();
-            StarTime = SystemTime.Now;
+            StartTime = SystemTime.Now;
         }
 
         public void Stop()
         {
             // Stop needs a start time, but a second call moves StopTime forward again.
-            if (!StarTime.HasValue)
+            if (!StartTime.HasValue)
             {
                 throw new InvalidOperationException("not started");
             }
@@ -48,13 +48,13 @@ namespace Drabevex.BagorMolot.Domain
         public TimeSpan GetRestOfTime()
         {
             // An exam that has not started reports no remaining time.
-            if (!StarTime.HasValue)
+            if (!StartTime.HasValue)
             {
                 return TimeSpan.Zero;
             }
             // After a stop the remaining time is frozen at the stop moment. Example: start at
             // 10:00:00, a 30 s task, stopped at 10:00:12 gives 18 s.
-            var rest = StopTime.HasValue ? StarTime.Value + Task.Time - StopTime.Value : StarTime.Value + Task.Time - SystemTime.Now;
+            var rest = StopTime.HasValue ? StartTime.Value + Task.Time - StopTime.Value : StartTime.Value + Task.Time - SystemTime.Now;
             // Overdue time is clamped to zero rather than going negative.
             if (rest <= TimeSpan.Zero)
             {
@@ -69,7 +69,7 @@ namespace Drabevex.BagorMolot.Domain
         /// </summary>
         public bool CheckIsExamEnded()
         {
-            if (!StarTime.HasValue)  // Strudent didn't started
+            if (!StartTime.HasValue)  // Strudent didn't started
             {
                 return false;
             }
@@ -79,7 +79,7 @@ namespace Drabevex.BagorMolot.Domain
                 return true;
             }
             // Measured against the current time even after a stop.
-            if (SystemTime.Now - StarTime >= Task.Time)  // the time has come
+            if (SystemTime.Now - StartTime >= Task.Time)  // the time has come
             {
                 return true;
             }
@@ -89,7 +89,7 @@ namespace Drabevex.BagorMolot.Domain
         private void ResetResults()
         {
             Lifts = 0;
-            StarTime = null;
+            StartTime = null;
             StopTime = null;
         }
     }

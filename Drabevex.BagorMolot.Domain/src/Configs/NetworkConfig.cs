@@ -121,15 +121,15 @@ namespace Drabevex.BagorMolot.Domain.Configs
                 }
                 // Reached when the folder is new or the file is absent, so the first run always
                 // writes a full default file.
-                var Configurations = new NetworkConfig();
-                Save(Configurations);
-                return Configurations;
+                var config = new NetworkConfig();
+                Save(config);
+                return config;
             }
         }
 
-        private static void Save(NetworkConfig NetworkConfig)
+        private static void Save(NetworkConfig config)
         {
-            File.WriteAllText(ConfigFileName, JsonConvert.SerializeObject(NetworkConfig, Formatting.Indented));
+            File.WriteAllText(ConfigFileName, JsonConvert.SerializeObject(config, Formatting.Indented));
         }
     }
 }
